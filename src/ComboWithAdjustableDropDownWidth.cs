@@ -32,6 +32,7 @@ namespace PComboWithAdjustableDropDownWidth
 		private string _tbmaxlength = "";		
 		private string _cssstyle = "";
 		private string _ddlcssstyle = "";
+		private string _selectedvalue = "";
 		#endregion
 
 		#region Properties
@@ -99,6 +100,27 @@ namespace PComboWithAdjustableDropDownWidth
 			{
 				_onchange = value;
 			}
+		}
+
+		/// <summary>
+		/// The value posted by the list, picked or typed, or set by the page. It need not be one of the Items.
+		/// </summary>
+		public override string SelectedValue
+		{
+			get
+			{
+				return _selectedvalue;
+			}
+			set
+			{
+				_selectedvalue = value;
+			}
+		}
+
+		protected override bool LoadPostData(string postDataKey, System.Collections.Specialized.NameValueCollection postCollection)
+		{
+			_selectedvalue = postCollection[postDataKey];
+			return false;
 		}
 		#endregion
 
@@ -372,7 +394,7 @@ namespace PComboWithAdjustableDropDownWidth
 				+ (_tbsize != "" ? " size=\"" + _tbsize + "\"" : "")
 				+ (_tbmaxlength != "" ? " maxlength=\"" + _tbmaxlength + "\"" : "")
 				+ " onchange='ComboWithAdjustableDropDownWidth.AddToList(this);' ></td><td style='background-color: rgb(173,198,247);' ><img id='"
-				+ this.ClientID + "_img' src='" + imagefile + "' border='0' align='center' onclick='ComboWithAdjustableDropDownWidth.DropFocus(this);'></td></tr></table>\r\n");
+				+ this.ClientID + "_img' src='" + imagefile + "' width='" + _imgwidth + "' border='0' align='center' onclick='ComboWithAdjustableDropDownWidth.DropFocus(this);'></td></tr></table>\r\n");
 
 			#endregion
 			// In design mode only the textbox table is drawn; the list and its attributes are not
@@ -462,12 +484,12 @@ namespace PComboWithAdjustableDropDownWidth
 					output.Write("</optgroup>\r\n");
 			}
 			// When SelectedValue matches no row, for example text the user typed, one extra option
-			// is emitted for it so the value is still rendered. An empty SelectedValue produces an
-			// empty option.
+			// is emitted for it, selected, so the value is still rendered and posted again. An empty
+			// SelectedValue produces an empty option.
 			if (! validSelection)
 			{
 				string SelectedText = HttpUtility.HtmlEncode(this.SelectedValue);
-				output.Write("<option value=\"" + SelectedText + "\">" + SelectedText + "</option>\r\n");
+				output.Write("<option value=\"" + SelectedText + "\" selected=\"selected\">" + SelectedText + "</option>\r\n");
 			}
 		
 			// Items added to the control's own Items collection are rendered after the query rows.
@@ -480,7 +502,7 @@ namespace PComboWithAdjustableDropDownWidth
 			if (! this.Page.ClientScript.IsClientScriptIncludeRegistered(this.GetType(), "ComboWithAdjustableDropDownWidth"))
 				this.Page.ClientScript.RegisterClientScriptInclude(this.GetType(), "ComboWithAdjustableDropDownWidth", _scriptfolder + "/ComboWithAdjustableDropDownWidth.js");
 			// The Init call is registered per instance, keyed by ClientID.
-			if (! this.Page.ClientScript.IsStartupScriptRegistered(this.GetType(), "ComboHelperJS_" + this.ClientID))
+			if (! this.Page.ClientScript.IsStartupScriptRegistered(this.GetType(), "ComboWithAdjustableDropDownWidth_" + this.ClientID))
 			{
 				string script = "ComboWithAdjustableDropDownWidth.Init(document.all['" + this.ClientID + "']);";
 				this.Page.ClientScript.RegisterStartupScript(this.GetType(), "ComboWithAdjustableDropDownWidth_" + this.ClientID, script, true);
