@@ -9,6 +9,7 @@ mkdir -p "$run"
 rm -f "$run/pids"
 [ "$1" = stop ] && exit 0
 dotnet build -c Release -o example/bin src >"$run/build.log" || { cat "$run/build.log"; exit 1; }
+cp src/ComboWithAdjustableDropDownWidth.js src/ComboWithAdjustableDropDownWidth.gif example/
 python3 stubs/tds_server.py example/data.sql 1433 >"$run/tds.log" 2>&1 & echo $! >>"$run/pids"
 fastcgi-mono-server4 /applications=/:"$PWD/example" /socket=tcp:127.0.0.1:9000 >"$run/fastcgi.log" 2>&1 & echo $! >>"$run/pids"
 cat >"$run/nginx.conf" <<EOF

@@ -38,3 +38,80 @@ test('draws the textbox table and its image, then the hidden list of the query r
 	assert.deepStrictEqual(pick.match(/<select[^>]* style="([^"]*)"/)[1].split(';').sort(),
 		['', 'background-color:LightYellow', 'display:none', 'left:10px', 'position:absolute', 'top:0px']);
 });
+
+test('includes the script once and runs each combo\'s Init', async () => {
+	const html = await (await fetch(url)).text();
+	assert.strictEqual(html.split('<script src="./ComboWithAdjustableDropDownWidth.js"').length, 2);
+	assert.strictEqual(html.split('ComboWithAdjustableDropDownWidth.Init(').length, 3);
+	const page = await open();
+	assert.strictEqual(await page.inputValue('#Pick_textbox'), 'Carrot');
+	await page.close();
+});
+
+test('the image drops the list under the textbox, as wide as its longest entry', async () => {
+	const page = await open();
+	await page.click('#Combo_img');
+	const open1 = await list(page, 'Combo');
+	assert.strictEqual(open1.display, '');
+	assert.strictEqual(open1.size, 5);
+	assert.strictEqual(open1.box.left, open1.table.left);
+	assert.strictEqual(open1.box.top, open1.table.bottom);
+	assert.ok(open1.box.width > open1.table.width);
+	assert.ok(await page.$eval('#Combo', (l) => l.scrollWidth <= l.clientWidth && document.activeElement == l));
+	await page.click('#Combo_img');
+	assert.strictEqual((await list(page, 'Combo')).display, 'none');
+	await page.close();
+});
+
+test('the narrow list is widened to the textbox table', async () => {
+	const page = await open();
+	await page.$eval('#Combo option[value="3"]', (o) => o.remove());
+	await page.click('#Combo_img');
+	const open1 = await list(page, 'Combo');
+	assert.strictEqual(open1.box.width, open1.table.width);
+	await page.close();
+});
+
+test('picking an entry fills the textbox, closes the list and runs the page\'s onchange', async () => {
+	const page = await open();
+	await page.click('#Combo_img');
+	await page.selectOption('#Combo', '3');
+	assert.strictEqual(await page.inputValue('#Combo_textbox'), 'Salt & Pepper <mixed>, coarse ground for the table');
+	assert.strictEqual((await list(page, 'Combo')).display, 'none');
+	assert.strictEqual(await page.textContent('#extra'), 'hot');
+	await page.close();
+});
+
+test('typed text becomes the selected option, and an existing one is reused', async () => {
+	const page = await open();
+	await page.fill('#Combo_textbox', 'Kiwi');
+	await page.press('#Combo_textbox', 'Tab');
+	assert.deepStrictEqual([(await list(page, 'Combo')).value, (await list(page, 'Combo')).count], ['Kiwi', 6]);
+	await page.fill('#Combo_textbox', 'Banana');
+	await page.press('#Combo_textbox', 'Tab');
+	assert.deepStrictEqual([(await list(page, 'Combo')).value, (await list(page, 'Combo')).count], ['2', 6]);
+	assert.ok(await page.$eval('#Pick_textbox', (t) => t.readOnly));
+	await page.close();
+});
+
+test('a picked value is posted back and selected again', async () => {
+	const page = await open();
+	await page.click('#Pick_img');
+	await page.selectOption('#Pick', '2');
+	await Promise.all([page.waitForNavigation(), page.click('#Submit')]);
+	assert.strictEqual(await page.textContent('#Result'), ' / 2');
+	assert.strictEqual(await page.$eval('#Pick option[value="2"]', (o) => o.selected), true);
+	assert.strictEqual(await page.inputValue('#Pick_textbox'), 'Banana');
+	await page.close();
+});
+
+test('typed text is posted back as the selected extra option', async () => {
+	const page = await open();
+	await page.fill('#Combo_textbox', 'Kiwi & Lime');
+	await page.press('#Combo_textbox', 'Tab');
+	await Promise.all([page.waitForNavigation(), page.click('#Submit')]);
+	assert.strictEqual(await page.textContent('#Result'), 'Kiwi & Lime / 4');
+	assert.strictEqual(await page.$eval('#Combo', (l) => l.options[l.options.length - 1].selected && l.value), 'Kiwi & Lime');
+	assert.strictEqual(await page.inputValue('#Combo_textbox'), 'Kiwi & Lime');
+	await page.close();
+});
