@@ -21,7 +21,9 @@
 	<p>Pick only:
 	<combo:ComboWithAdjustableDropDownWidth ID="Pick" runat="server" DataSourceID="Products" PickOnly="true"
 		DataValueField="Id" DataTextField="Name" TextBoxColumns="8" DropDownCollapseSpaces="false"
-		DropDownCssStyle="left: 10px; background-color: LightYellow" /></p>
+		DropDownCssStyle="left: 10px; background-color: LightYellow">
+		<asp:ListItem Value="0" Text="None" />
+	</combo:ComboWithAdjustableDropDownWidth></p>
 	<asp:Button ID="Submit" runat="server" Text="Submit" />
 	<p>Selected: <asp:Label ID="Result" runat="server" /></p>
 </form>

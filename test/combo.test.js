@@ -34,7 +34,7 @@ test('draws the textbox table and its image, then the hidden list of the query r
 	assert.match(combo, /<\/optgroup>\s*<option value="" selected="selected"><\/option>\s*$/);
 	const pick = html.slice(html.indexOf('Pick_textbox'));
 	assert.match(pick, /^Pick_textbox' type='text' readonly='readonly' style="border:0px;; " size="8"/);
-	assert.match(pick, /<option value="3" >Salt&nbsp;&amp;&nbsp;Pepper/);
+	assert.match(pick, /<option value="3" >Salt&nbsp;&amp;&nbsp;Pepper[^]*<option value="4"  selected="selected">Carrot<\/option>\s*<option value="0">None<\/option>\s*<\/select>/);
 	assert.deepStrictEqual(pick.match(/<select[^>]* style="([^"]*)"/)[1].split(';').sort(),
 		['', 'background-color:LightYellow', 'display:none', 'left:10px', 'position:absolute', 'top:0px']);
 });
