@@ -51,12 +51,12 @@ test('includes the script once and runs each combo\'s Init', async () => {
 test('the image drops the list under the textbox, as wide as its longest entry', async () => {
 	const page = await open();
 	await page.click('#Combo_img');
-	const open1 = await list(page, 'Combo');
-	assert.strictEqual(open1.display, '');
-	assert.strictEqual(open1.size, 5);
-	assert.strictEqual(open1.box.left, open1.table.left);
-	assert.strictEqual(open1.box.top, open1.table.bottom);
-	assert.ok(open1.box.width > open1.table.width);
+	const dropped = await list(page, 'Combo');
+	assert.strictEqual(dropped.display, '');
+	assert.strictEqual(dropped.size, 5);
+	assert.strictEqual(dropped.box.left, dropped.table.left);
+	assert.strictEqual(dropped.box.top, dropped.table.bottom);
+	assert.ok(dropped.box.width > dropped.table.width);
 	assert.ok(await page.$eval('#Combo', (l) => l.scrollWidth <= l.clientWidth && document.activeElement == l));
 	await page.click('#Combo_img');
 	assert.strictEqual((await list(page, 'Combo')).display, 'none');
@@ -67,8 +67,8 @@ test('the narrow list is widened to the textbox table', async () => {
 	const page = await open();
 	await page.$eval('#Combo option[value="3"]', (o) => o.remove());
 	await page.click('#Combo_img');
-	const open1 = await list(page, 'Combo');
-	assert.strictEqual(open1.box.width, open1.table.width);
+	const dropped = await list(page, 'Combo');
+	assert.strictEqual(dropped.box.width, dropped.table.width);
 	await page.close();
 });
 
