@@ -86,10 +86,10 @@ test('typed text becomes the selected option, and an existing one is reused', as
 	const page = await open();
 	await page.fill('#Combo_textbox', 'Kiwi');
 	await page.press('#Combo_textbox', 'Tab');
-	assert.deepStrictEqual([(await list(page, 'Combo')).value, (await list(page, 'Combo')).count], ['Kiwi', 6]);
+	assert.deepStrictEqual(await page.$eval('#Combo', (l) => [l.value, l.options.length]), ['Kiwi', 6]);
 	await page.fill('#Combo_textbox', 'Banana');
 	await page.press('#Combo_textbox', 'Tab');
-	assert.deepStrictEqual([(await list(page, 'Combo')).value, (await list(page, 'Combo')).count], ['2', 6]);
+	assert.deepStrictEqual(await page.$eval('#Combo', (l) => [l.value, l.options.length]), ['2', 6]);
 	assert.ok(await page.$eval('#Pick_textbox', (t) => t.readOnly));
 	await page.close();
 });
