@@ -381,7 +381,7 @@ namespace PComboWithAdjustableDropDownWidth
 			// Start with the textbox
 			Hashtable textboxstyle = new Hashtable();
 			ParseAdditionalStyleInfo(textboxstyle, _cssstyle);
-			textboxstyle.Add("border", "0px;");
+			textboxstyle["border"] = "0px;";
 			string textboxstylestring = StyleFromHashtable(textboxstyle);
 
 			string imagefile = _imgfolder + "/ComboWithAdjustableDropDownWidth.gif";
@@ -428,9 +428,10 @@ namespace PComboWithAdjustableDropDownWidth
 
 		protected override void RenderContents(HtmlTextWriter output)
 		{
-			// DataSourceID must name a SqlDataSource that Page.FindControl can reach. Any other
-			// control makes the cast throw. The query is run here on every render.
-			SqlDataSource ds = (SqlDataSource) this.Page.FindControl(this.DataSourceID);
+			// DataSourceID must name a SqlDataSource in this control's naming container or one
+			// around it, as in a master page's content area. Any other control throws. The query
+			// is run here on every render.
+			SqlDataSource ds = (SqlDataSource) this.GetDataSource();
 			SqlConnection con = new SqlConnection(ds.ConnectionString);
 			SqlDataAdapter adapter = new SqlDataAdapter(ds.SelectCommand, con);
 			DataTable t = new DataTable();

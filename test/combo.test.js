@@ -37,6 +37,8 @@ test('draws the textbox table and its image, then the hidden list of the query r
 	assert.match(pick, /<option value="3" >Salt&nbsp;&amp;&nbsp;Pepper[^]*<option value="4"  selected="selected">Carrot<\/option>\s*<option value="0">None<\/option>\s*<\/select>/);
 	assert.deepStrictEqual(pick.match(/<select[^>]* style="([^"]*)"/)[1].split(';').sort(),
 		['', 'background-color:LightYellow', 'display:none', 'left:10px', 'position:absolute', 'top:0px']);
+	const content = await (await fetch(url.replace('Default', 'Content'))).text();
+	assert.match(content, /Combo_textbox' type='text' style="border:0px;; "[^]*<option value="4" >Carrot<\/option>/);
 });
 
 test('includes the script once and runs each combo\'s Init', async () => {
